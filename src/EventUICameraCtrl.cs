@@ -31,6 +31,7 @@ public class EventUICameraCtrl : iGoSingleTone<EventUICameraCtrl>
 	
 	public void OnShakeCameraX(float delay)
 	{
+		StartCoroutine("_OnShakeCameraX",delay);
 	}
 
 	IEnumerator _OnShakeCameraX(float delay)

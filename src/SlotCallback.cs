@@ -40,10 +40,9 @@ public class SlotCallback : iGoSingleTone<SlotCallback>
     }
 
     /// <summary>
-    /// Unity calls only OnDestroy; with this spelling the method is never called by the engine, so
-    /// the pause handler is the one that saves.
+    /// Saves when the callback is destroyed (a level change, quitting).
     /// </summary>
-    void OnDestory()
+    void OnDestroy()
     {
         Debug.LogError("종료시 파일 세이브 (OnDestory)");
         SaveSlotMachine();
@@ -314,7 +313,7 @@ public class SlotCallback : iGoSingleTone<SlotCallback>
                 GameObject symbol = reel.symbols[i];
                 if (symbol != null)
                 {
-                    SlotSymbol script = symbol.GetComponent<SlotSymbol>();
+                    SlotSymbolCtrl script = symbol.GetComponent<SlotSymbolCtrl>();
                     if (script != null)
                     {
                         script.Restart();
@@ -337,7 +336,7 @@ public class SlotCallback : iGoSingleTone<SlotCallback>
             GameObject symbol = reel.symbols[i];
             if (symbol != null)
             {
-                SlotSymbol script = symbol.GetComponent<SlotSymbol>();
+                SlotSymbolCtrl script = symbol.GetComponent<SlotSymbolCtrl>();
                 // Stop before Play restarts a symbol's effect even if it is still running from an
                 // earlier landing.
                 if (script != null && script.UsingFx_Snap)
@@ -609,7 +608,7 @@ public class SlotCallback : iGoSingleTone<SlotCallback>
 
             ChangeLayersRecursively(symbol.transform, "TransparentFX");
 
-            SlotSymbol script = symbol.GetComponent<SlotSymbol>();
+            SlotSymbolCtrl script = symbol.GetComponent<SlotSymbolCtrl>();
             if (script != null)
             {
                 if (script.UsingFx_WinLoop)

@@ -86,6 +86,8 @@ public class UIEventHUD : GUIEventManagerSingleTone<UIEventHUD>
 
 		// Runs after the labels are set so the slot starts with saved credits and a valid bet.
 		SaveUserTable.LoadMachine(slot);
+
+		StartCoroutine(CreateSquirrelPrefab());
 	}
 
 	/// <summary>
@@ -195,6 +197,7 @@ public class UIEventHUD : GUIEventManagerSingleTone<UIEventHUD>
 		else if(gui.name.Equals("Button(TotalBetUp)")) {
 			if(GlobalUserDefine.s_GameMode == GlobalUserDefine.GameMode.Normal){
 				iGoSingleTone<SlotCallback>.Instance.GetCredits().incBetPerLine();
+				SaveUserTable.SaveMachine(slot, false);
 				if(iGoSingleTone<AudioToolkitEx>.Instance != null) {
 					iGoSingleTone<AudioToolkitEx>.Instance.Play("Button");
 				}
@@ -203,6 +206,7 @@ public class UIEventHUD : GUIEventManagerSingleTone<UIEventHUD>
 		else if(gui.name.Equals("Button(TotalBetDown)")) {
 			if(GlobalUserDefine.s_GameMode == GlobalUserDefine.GameMode.Normal){
 				iGoSingleTone<SlotCallback>.Instance.GetCredits().decBetPerLine();
+				SaveUserTable.SaveMachine(slot, false);
 				if(iGoSingleTone<AudioToolkitEx>.Instance != null) {
 					iGoSingleTone<AudioToolkitEx>.Instance.Play("Button");
 				}
@@ -320,7 +324,11 @@ public class UIEventHUD : GUIEventManagerSingleTone<UIEventHUD>
 			if(slot.state != SlotState.playingwins)
 			{
 				label_win.text = string.Empty;
-			}		
+			}
+			else
+			{
+				label_win.text = SaveUserTable.TotalWonToString(slot);
+			}
 
 			old_labelwin = label_win.text;
 		}

@@ -46,7 +46,7 @@ public class UIManagerEx : iUIManager
 			iGoSingleTone<EventCharCtrl>.Instance.StopAll();
 		}
 
-		if(scene == iUIManager.SceneList.Play)
+		if(scene == iUIManager.SceneList.play_001)
 		{
 			StartCoroutine(ShowAdMob("play",false));
 		}

@@ -16,6 +16,7 @@ public class WWWPATH : MonoBehaviour
         FTP_OFF = 0,
         FTP_ON,
         FTP_Emulation,
+        RES,
     }
 	
     public WWW_MODE wwwMODE = WWW_MODE.FTP_OFF;

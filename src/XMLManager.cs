@@ -601,6 +601,7 @@ public class XMLTable<TYPE,T> : XML_Hader where T:new()
     protected IEnumerator OnLoadTable(bool bCashing, bool bResetTable)
     {
         Dispose();
+		DownloadState = DWONLOAD_STATE.START;
 		m_xmlData = new Dictionary<TYPE, T>();
 		
         string path = GetFileName();

@@ -503,6 +503,26 @@ public class iDownloadMaster : MonoBehaviour
         preDownloadXMLAll = state;
     }
 
+    void OnGUI()
+    {
+        // -1 means no bar.
+        if (fAccumProgress_Front >= 0f)
+        {
+            OnGUIProgress(fAccumProgress_Front);
+            OnGUIDownloadFileInfo();
+        }
+
+        if (fAccumProgress_Background >= 0f)
+        {
+            OnGUIProgress(fAccumProgress_Background);
+        }
+
+        if (IsFaildDownloadFile)
+        {
+            OnGUIQuitApplication();
+        }
+    }
+
     void OnGUIDownloadFileInfo()
     {
         //DownloadFile Info...

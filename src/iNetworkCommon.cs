@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class iNetworkCommon
+{
+	public static bool IsConnected()
+	{
+		return Application.internetReachability != NetworkReachability.NotReachable;
+	}
+}
