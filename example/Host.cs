@@ -48,7 +48,17 @@ public static class Host
     {
         string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return null;
-        string rest = line.Trim().Substring(words[0].Length).Trim();
+        try { return Run(words, line.Trim().Substring(words[0].Length).Trim()); }
+        catch (Exception e)
+        {
+            // As Unity does with an exception in a callback: logged, and the frames go on.
+            Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
+            return null;
+        }
+    }
+
+    static string Run(string[] words, string rest)
+    {
         string output = null;
         GameObject target;
         switch (words[0])
