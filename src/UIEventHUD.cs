@@ -324,7 +324,7 @@ public class UIEventHUD : GUIEventManagerSingleTone<UIEventHUD>
 			if(slot.state != SlotState.playingwins)
 			{
 				label_win.text = string.Empty;
-			}
+			}		
 			else
 			{
 				label_win.text = SaveUserTable.TotalWonToString(slot);

@@ -49,8 +49,12 @@ public class PlayTests : GameTest
             Assert.Equal(990, slot.refs.credits.totalCredits());
             Assert.Equal(SlotState.spinning, slot.state);
 
-            Engine.Run(1.5f);
+            // Each landed symbol plays its snap effect (a punch of its scale).
+            float punch = 0f;
+            while (landed.Count < 2) Engine.Step();
+            for (int i = 0; i < 6; i++) { Engine.Step(); punch = System.Math.Max(punch, slot.reels[0].symbols[2].transform.localScale.x); }
             Assert.Equal(new[] { 1, 2 }, landed);
+            Assert.True(punch > 1.05f);
             Engine.Run(1f);
         }
         finally { Slot.OnReelLand -= onLand; }
