@@ -116,7 +116,7 @@ namespace UnityEngine
         }
     }
 
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
+    public enum WrapMode { Once = 1, Loop = 2 }
     public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers }
 
     public class AnimationClip : Object

@@ -37,7 +37,7 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
     }
 
-    public enum KeyCode { None, Backspace, Escape, Return, Space }
+    public enum KeyCode { None, Backspace, Escape }
 
     public static class Input
     {
