@@ -123,7 +123,6 @@ public static class Scenes
         };
         foreach (GameObject t in chars.goText) t.SetActive(false);
         chars.goEvent_levelup = Obj("Event_LevelUp", c, false);
-        chars.goFxLevelUP = Blank("FxLevelUp");
         chars.goFxFreeSpin = Blank("FxFreeSpin");
 
         EventMegaNumberCtrl mega = Obj("EventMegaNumberCtrl", r).AddComponent<EventMegaNumberCtrl>();
@@ -141,7 +140,7 @@ public static class Scenes
 
         Obj("iSceneMaster", r).AddComponent<iSceneMaster>().SceneName = Levels;
 
-        GameObject camera = Obj("Main Camera", r);
+        GameObject camera = Obj("MainCamera", r);
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         camera.AddComponent<EventUICameraCtrl>();
@@ -283,12 +282,9 @@ public static class Scenes
         chest.AddClip(Clip("open", 1.5f), "open");
         chest["idle"].wrapMode = WrapMode.Loop;
         intro.fxHit = Blank("FxHit");
-        intro.label_bonus = Label("Label(Bonus)", u);
         intro.label_credits = Label("Label(Credits)", u);
-        intro.label_creditsTitle = Label("Label(CreditsTitle)", u);
         intro.label_collectionTime = Label("Label(CollectionTime)", Obj("CollectTime", u).transform);
         intro.label_collectTitle = Label("Label(CollectTitle)", Obj("CollectTitle", u).transform, "COLLECT");
-        intro.label_nextTitle = Label("Label(NextTitle)", u);
         NguiButton("Button(Play)", u, "PLAY");
 
         intro.CharButtons = new GameObject[5];

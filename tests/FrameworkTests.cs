@@ -223,9 +223,14 @@ public class FrameworkTests : GameTest
         Assert.False(box.GetComponent<SpriteRenderer>().enabled);
         Engine.Run(0.2f);
         Assert.True(box.GetComponent<SpriteRenderer>().enabled);
-        Assert.NotNull(Find("Star"));
 
-        EventUICameraCtrl camera = Find("Main Camera").GetComponent<EventUICameraCtrl>();
+        GameObject levelUp = (GameObject)Object.Instantiate(Find("FxLevelUp"));
+        Engine.Run(1.3f);
+        Assert.False(levelUp.transform.FindChild("Star").gameObject.activeSelf);
+        Engine.Run(0.2f);
+        Assert.True(levelUp.transform.FindChild("Star").gameObject.activeSelf);
+
+        EventUICameraCtrl camera = Find("MainCamera").GetComponent<EventUICameraCtrl>();
         camera.OnShakeCameraX(0f);
         Engine.Run(0.05f);
         Assert.True(camera.transform.position.x < 0f);
