@@ -1,6 +1,6 @@
 // Stand-in for Unity's IMGUI (GUI, GUILayout, Screen): not Unity. Nothing is drawn: each frame's
 // controls are kept for the host's screen listing, and a control the host clicked answers true
-// in the next OnGUI pass.
+// in the next OnGUI pass only.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -27,7 +27,7 @@ namespace UnityEngine
 
         internal static void Reset() { click = null; Drawn = new List<string>(); drawing = new List<string>(); groups.Clear(); }
         internal static void BeginFrame() { drawing = new List<string>(); groups.Clear(); }
-        internal static void EndFrame() { Drawn = drawing; }
+        internal static void EndFrame() { Drawn = drawing; click = null; }
 
         internal static bool Control(string kind, string text)
         {
