@@ -18,7 +18,6 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
-        Debug.Quiet = true;
         Debug.Logged += OnLog;
     }
 

@@ -9,8 +9,8 @@ using UnityEngine;
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public enum Ease { Linear, InSine, OutBack, OutElastic }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum Ease { InSine, OutBack, OutElastic }
+    public enum RotateMode { Fast, LocalAxisAdd }
 
     public class Tween
     {
@@ -81,7 +81,7 @@ namespace DG.Tweening
         }
         public static Tween DORotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            bool add = mode == RotateMode.LocalAxisAdd || mode == RotateMode.WorldAxisAdd;
+            bool add = mode == RotateMode.LocalAxisAdd;
             return Move(t, duration, () => t.eulerAngles, v => t.eulerAngles = v,
                 (from, k) => add ? from + endValue * k : Vector3.Lerp(from, endValue, k));
         }

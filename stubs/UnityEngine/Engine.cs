@@ -356,14 +356,7 @@ namespace UnityEngine
         /// <summary>Instantiate: a deep copy whose references into the copied hierarchy point at the copies.</summary>
         internal static Object Clone(Object original)
         {
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, original.GetType(), typeof(Object), new Dictionary<Object, Object>(), true);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
+            GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
             bool assets = BuildingAssets;
             BuildingAssets = true;

@@ -15,12 +15,11 @@ namespace UnityEngine
     {
         /// <summary>Every log line, for the host and the tests.</summary>
         public static event Action<LogType, string> Logged;
-        public static bool Quiet;
 
         static void Write(LogType type, object message)
         {
             string text = message == null ? "Null" : message.ToString();
-            if (!Quiet) Console.WriteLine("[" + type + "] " + text);
+            Console.WriteLine("[" + type + "] " + text);
             Logged?.Invoke(type, text);
         }
         public static void Log(object message) { Write(LogType.Log, message); }
@@ -122,7 +121,6 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         internal Dictionary<string, Object> assets;
-        public Object Load(string assetName) { return Load(assetName, typeof(Object)); }
         public Object Load(string assetName, Type type)
         {
             return assets != null && assets.TryGetValue(assetName, out Object o) && type.IsInstanceOfType(o) ? o : null;
