@@ -189,7 +189,6 @@ namespace UnityEngine
                     parentT = value;
                     if (value != null) value.children.Add(this);
                 });
-                if (value != null && !value.go.isAsset && go.isAsset) Engine.MakeSceneObject(go);
                 position = world;
             }
         }
