@@ -22,7 +22,7 @@ namespace UnityEngine
 
         /// <summary>GameObjects made while this is set are assets (prefabs): outside the scene.</summary>
         public static bool BuildingAssets;
-        public static float FrameTime = 1f / 30f;
+        public const float FrameTime = 1f / 30f;
         internal static float time;
         internal static int frame;
         public static bool QuitRequested { get; internal set; }
@@ -281,21 +281,22 @@ namespace UnityEngine
             do Step(); while (time < end - 0.0001f && !QuitRequested);
         }
 
-        public static void Pause(bool paused)
+        /// <summary>A message to every awoken script, active or not.</summary>
+        static void Broadcast(string message, object value)
         {
             foreach (GameObject go in objects.ToArray())
                 foreach (Component c in go.components.ToArray())
-                    if (c is MonoBehaviour && c.awoken && !c.destroyed) Call(c, "OnApplicationPause", paused, false);
+                    if (c is MonoBehaviour && c.awoken && !c.destroyed) Call(c, message, value, false);
         }
+
+        public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused); }
 
         /// <summary>OnApplicationQuit to every script, then every object is destroyed.</summary>
         public static void Quit()
         {
             if (QuitRequested) return;
             QuitRequested = true;
-            foreach (GameObject go in objects.ToArray())
-                foreach (Component c in go.components.ToArray())
-                    if (c is MonoBehaviour && c.awoken && !c.destroyed) Call(c, "OnApplicationQuit", null, false);
+            Broadcast("OnApplicationQuit", null);
             foreach (GameObject go in objects.Where(g => g.transform.parent == null).ToArray()) DestroyNow(go, true);
         }
 
