@@ -299,7 +299,6 @@ public static class Scenes
             GameObject character = Obj("Char" + n, holder.transform);
             iAnimatorEventMng events = character.AddComponent<iAnimatorEventMng>();
             intro.CharAnis[i] = events;
-            events.UsingCallBackParent = true;
             events.AnimationClipList = new List<AnimationClip> { Clip("Idle", 1f), Clip("Run", 0.8f) };
             events.AnimatorEventList = new List<AnimatorEvent>
             {

@@ -176,9 +176,8 @@ public class FrameworkTests : GameTest
         Engine.Run(0.4f);
         Assert.True(sets.IsEndOfFrame());
 
-        // The selected character's state change: its sound, its parent told, its effect spawned.
+        // The selected character's state change: its sound, its effect spawned under its holder.
         Assert.Contains("[Sound] play CharRun", Log);
-        Assert.Contains("SendMessage ChangeAnimation has no receiver! (CharHolder01)", Log);
         Do("send Char01 FxEvent");
         Assert.NotNull(Find("FxRun(Clone)"));
         Assert.Equal(Find("CharHolder01").transform, Find("FxRun(Clone)").transform.parent);
