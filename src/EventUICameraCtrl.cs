@@ -17,6 +17,9 @@ public class EventUICameraCtrl : iGoSingleTone<EventUICameraCtrl>
 
 	public void Stop()
 	{
+		// A shake still waiting out its delay is cancelled too.
+		StopCoroutine("_OnShakeCameraX");
+		StopCoroutine("_OnShakeCameraY");
 		ResetTranform();
 		
 		// A killed tween does not run OnComplete, so the pose is restored directly first.

@@ -65,9 +65,9 @@ public class SaveUserTable : XMLTable<int,SaveUserInfo>
 		_data.TotalCredits = _credit.totalCredits();
 		_data.BetPerLineIndex = _credit.betPerLineIndex;
 
-		// An index above the bet list count is only logged, not clamped; only negative indices are
-		// corrected below.
-		if(_data.BetPerLineIndex > slot.betsPerLine.Count)
+		// An index at or above the bet list count is only logged, not clamped; only negative indices
+		// are corrected below.
+		if(_data.BetPerLineIndex >= slot.betsPerLine.Count)
 		{
 			Debug.LogError("Your machine default bet per line index is greater than the actual bets per line");
 		}

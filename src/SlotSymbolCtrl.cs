@@ -112,9 +112,9 @@ public class SlotSymbolCtrl : MonoBehaviour
         }
         else if (_event == SymbolEvent.ZoomIn)
         {
-            // ZoomIn scales to an absolute 1.2 and 1, not relative to the rest scale.
+            // ZoomIn scales to an absolute 1.2, then back to the rest scale.
             transform.DOScale(new Vector3(1.2f, 1.2f, 1f), 0.4f).SetEase(Ease.InSine);
-            transform.DOScale(new Vector3(1f, 1f, 1f), 0.2f).SetEase(Ease.OutBack).SetDelay(1f);
+            transform.DOScale(localScale, 0.2f).SetEase(Ease.OutBack).SetDelay(1f);
         }
         else if (_event == SymbolEvent.Shine)
         {
@@ -133,6 +133,8 @@ public class SlotSymbolCtrl : MonoBehaviour
     public void Restart()
     {
         ResetTransform();
+        // Back to the default sprite shader, undoing Bright, Gray or Shine.
+        OnEnable();
 
         if (cloneFx != null)
         {

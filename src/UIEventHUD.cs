@@ -156,8 +156,8 @@ public class UIEventHUD : GUIEventManagerSingleTone<UIEventHUD>
 
 			UserInputSpin();
 
-			// Pressing spin turns on auto spin even when the spin input above was ignored.
-			GlobalUserDefine.s_IsAutoSpin = true;
+			// A tap spins once; holding the press is timed in LateUpdate and turns on auto spin.
+			fTimeSpinPress = 0.0f;
 		}
 		else if(gui.name.Contains("squirrelPrefab")){
 			gui.gameObject.SetActive(false);
@@ -269,6 +269,17 @@ public class UIEventHUD : GUIEventManagerSingleTone<UIEventHUD>
 						goDoubleExp.SetActive(false);
 					}
 				}
+			}
+		}
+
+		// Held for a second, the spin button turns on auto spin.
+		if(fTimeSpinPress >= 0.0f)
+		{
+			fTimeSpinPress += Time.deltaTime;
+			if(fTimeSpinPress >= 1.0f)
+			{
+				GlobalUserDefine.s_IsAutoSpin = true;
+				fTimeSpinPress = -1.0f;
 			}
 		}
 

@@ -7,6 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Linq;
+using System.Globalization;
 
 
 /// <summary>
@@ -243,7 +244,7 @@ public class XMLTable<TYPE,T> : XML_Hader where T:new()
 			else if( type == typeof(uint) )
 				fieldInfo[i].SetValue( data, uint.Parse( XmlAttr[i].InnerText.ToString() ));
 			else if( type == typeof(float) )
-			    fieldInfo[i].SetValue( data, float.Parse( XmlAttr[i].InnerText.ToString() ));
+			    fieldInfo[i].SetValue( data, float.Parse( XmlAttr[i].InnerText.ToString(), CultureInfo.InvariantCulture ));
 			else if( type == typeof(byte) )
                 fieldInfo[i].SetValue( data, byte.Parse( XmlAttr[i].InnerText.ToString() ));
  			else if( type == typeof(bool))
@@ -306,7 +307,7 @@ public class XMLTable<TYPE,T> : XML_Hader where T:new()
 			// rank가 존재하면 수정할 수 있다.
 			if( xNode != null )
 			{
-				xNode.Attributes[i].Value = fieldInfo[i].GetValue(data).ToString();
+				xNode.Attributes[i].Value = Convert.ToString( fieldInfo[i].GetValue(data), CultureInfo.InvariantCulture );
 			}
 			else
 			{
@@ -320,7 +321,7 @@ public class XMLTable<TYPE,T> : XML_Hader where T:new()
 					continue;
 				}
 				
-				newRank.SetAttribute( fieldName, value.ToString() );
+				newRank.SetAttribute( fieldName, Convert.ToString( value, CultureInfo.InvariantCulture ) );
 			}
         }
 		
@@ -411,7 +412,11 @@ public class XMLTable<TYPE,T> : XML_Hader where T:new()
             try
             {
 				xmlDoc = new XmlDocument();
-				xmlDoc.Load( path );
+				// In secure mode the encrypted file is the one read, so an edit to the plain copy is not taken.
+				if( UsingSecurity == true )
+					xmlDoc.LoadXml( WWWPATH.Decrypt( File.ReadAllText( path + "_xxx" ), GetWWWPath().XMLSecurityKey ) );
+				else
+					xmlDoc.Load( path );
 			}
             catch (Exception e)
             {
@@ -686,6 +691,7 @@ public class XMLTable<TYPE,T> : XML_Hader where T:new()
 		catch (Exception e)
 		{
 			Debug.LogError( "[GoFrameWork XML] Failed LoadXML.LoadXml:" + e );
+			DownloadState = DWONLOAD_STATE.ERROR;
 			yield break;
 		}
 		
@@ -697,6 +703,13 @@ public class XMLTable<TYPE,T> : XML_Hader where T:new()
 		{
 			if( AutoLoadFieldInfo( elemList[i].Attributes ) == false )
 			{
+				// Only a save table can be overwritten with the new format; a read-only table, or a reset
+				// that still does not fit, fails instead of reloading forever.
+				if( path_type != PATH_TYPE.SAVE || bResetTable == true )
+				{
+					DownloadState = DWONLOAD_STATE.ERROR;
+					yield break;
+				}
 				UnityEngine.Debug.LogWarning( "Fixed XML File, Overwritting New Format" );
 				ResetTable();
 				yield break;

@@ -175,7 +175,8 @@ public class iAnimationSetMng : MonoBehaviour
 			return false;
 		}
 
-		if(true == GetAniList(name).loop)
+		AnimationSet set = GetAniList(name);
+		if(null == set || true == set.loop)
 		{
 			return false;
 		}
@@ -248,13 +249,13 @@ public class iAnimationSetMng : MonoBehaviour
 
 	public float[] GetEventTimes()
 	{
-		AnimationSet set = GetAniList(currentState.name);
-		return set.EventTime;
+		AnimationSet set = GetAniList(GetCurAni());
+		return null != set ? set.EventTime : null;
 	}
 
 	public float GetMoveStep()
 	{
-		AnimationSet set = GetAniList(currentState.name);
+		AnimationSet set = GetAniList(GetCurAni());
 		if(null != set)
 		{
 			return set.moveSpeed;
@@ -264,7 +265,7 @@ public class iAnimationSetMng : MonoBehaviour
 
 	public float GetCamShakeDistance()
 	{
-		AnimationSet set = GetAniList(currentState.name);
+		AnimationSet set = GetAniList(GetCurAni());
 		if(null != set)
 		{
 			return set.CamShakeDistance;
@@ -274,7 +275,7 @@ public class iAnimationSetMng : MonoBehaviour
 
 	public float GetCamZoomDistance()
 	{
-		AnimationSet set = GetAniList(currentState.name);
+		AnimationSet set = GetAniList(GetCurAni());
 		if(null != set)
 		{
 			return set.CamZoomDistance;
@@ -302,7 +303,7 @@ public class iAnimationSetMng : MonoBehaviour
 	public string GetNextComboName()
 	{
 		string kCombo = string.Empty;
-		AnimationSet kList = GetAniList(currentState.name);
+		AnimationSet kList = GetAniList(GetCurAni());
 		if(kList != null)
 		{
 			kCombo = kList.NextPlayAniName;

@@ -20,11 +20,12 @@ public class iAssetsBundleShader : MonoBehaviour {
         string name = gntemp.shader.name;
 
         gntemp.shader = Shader.Find(name);
+        Destroy(gntemp);
 
         if (gntemp.shader == null)
         {
             Debug.LogError("Not Find Shader : " + name);
-            return null;
+            return m.shader;
         }
         return gntemp.shader;
     }

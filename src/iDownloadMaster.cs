@@ -196,11 +196,12 @@ public class iDownloadMaster : MonoBehaviour
                 Debug.LogError("[GoFrameWork] Faild GetDownloadTable ():" + filename);
                 yield break;
             }
+        }
                                 
-            while (iDownload.m_eStateDownload != iDownload_AssetBundle.STATE.DOWNLOAD_COMPLETE)
-            {
-                yield return null;
-            }
+        // An entry queued by another caller may still be downloading; a failed one gives null.
+        while (iDownload.IsDownloading())
+        {
+            yield return null;
         }
 
         yield return (iDownload.GetStreamData<T>(filename));
@@ -263,8 +264,9 @@ public class iDownloadMaster : MonoBehaviour
             yield break;
         }
 
-        // Packed bundles are never cut one at a time, and their entry stays in the table.
-        if (iDown.UsingPacking) yield break;
+        // Packed bundles are never cut one at a time, and their entry stays in the table, unless
+        // their download failed.
+        if (iDown.UsingPacking && iDown.m_eStateDownload != iDownload_AssetBundle.STATE.DOWNLOAD_FAILED) yield break;
 
 
         // The entry is removed before the destroy starts, so no lookup returns an object that is
@@ -294,6 +296,7 @@ public class iDownloadMaster : MonoBehaviour
             yield break;
         }
 
+        filename = filename.ToLower();
 
         //같은 파일을 다운로드 받는경우가 있다..이럴때 신공이 펼쳐진다..ㅋ
         iDownload_AssetBundle iDown = GetDownloadTable(filename);
@@ -392,6 +395,7 @@ public class iDownloadMaster : MonoBehaviour
         {
             yield return new WaitForSeconds(iUtil.yieldTime);
         }
+        IsDownloadComplete = false;
 
         while (!IsCuttingComplete)
         {
@@ -412,8 +416,6 @@ public class iDownloadMaster : MonoBehaviour
                 yield return new WaitForSeconds(iUtil.yieldTime);
             }
         }
-
-        IsDownloadComplete = false;
         
 
 
@@ -423,6 +425,7 @@ public class iDownloadMaster : MonoBehaviour
             if (File.Exists(WWWPATH.Instance.PATH_STREAM))
             {
                 Debug.LogError("Not Find File Path:" + WWWPATH.Instance.PATH_STREAM);
+                IsDownloadComplete = true;
                 yield break;
             }
 
@@ -639,6 +642,7 @@ public class iDownloadMaster : MonoBehaviour
                     if (wwwTimer > 10f) 
                     {
                         Debug.LogError("Disconnect Networkd or Change Networkd (Wi-fi,3G):" + path);                        
+                        www.Dispose();
                         www = null; 
                         break;
                     }
@@ -679,12 +683,14 @@ public class iDownloadMaster : MonoBehaviour
                 if (RetryCount > 0)
                 {
                     Debug.LogWarning("[GoFrameWork] Retry BackgroundDownload:" + key + ":" + path);
+                    if (www != null) www.Dispose();
                 }
                 else
                 {
                     if (www != null)
                     {
                         Debug.LogError("[GoFrameWork] Failed BackgroundDownload:" + www.error);
+                        www.Dispose();
                     }
                     else
                     {

@@ -21,17 +21,18 @@ public class iPreDownloading : MonoBehaviour
 
   /// <summary>
   /// Looks the shader up by its own name through Shader.Find. If no shader of that name is found,
-  /// it logs and returns null.
+  /// it logs and returns the material's own shader.
   /// </summary>
   public static Shader ReplaceShader(Material m)
   {
     Material cm = new Material(m);
     string shaderName = cm.shader.name;
+    Destroy(cm);
     Shader s = Shader.Find(shaderName);
     if(s == null)
     {
       Debug.LogError("Not Find Shader : " + cm.shader.name);
-      return null;
+      return m.shader;
     }
     return s;
   }
@@ -74,7 +75,7 @@ public class iPreDownloading : MonoBehaviour
     }
     CompletePreDownloding = false;
     // Order matters here. The XML state must reach COMPLETE before this scene is looked up, and
-    // this scene's download must finish before extra objects and scenes are added.
+    // this scene's download must finish, or stop failed, before extra objects and scenes are added.
     while(iDownloadMaster.preDownloadXMLAll != iDownloadMaster.PreDownloadXMLState.COMPLETE)
     {
       yield return null;
@@ -82,7 +83,7 @@ public class iPreDownloading : MonoBehaviour
     iScene s = iSceneMaster.Instance.GetScene(this.name);
     if(s != null)
     {
-      while(!s.IsCompleteDownload())
+      while(!s.IsCompleteDownload() && s.IsDownloadingScene())
       {
         yield return null;
       }

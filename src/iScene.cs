@@ -29,7 +29,7 @@ public string RootName = string.Empty;
 
 	public bool IsCompleteDownload()
 	{
-		return iDownload.m_eStateDownload == iDownload_AssetBundle.STATE.DOWNLOAD_COMPLETE;
+		return iDownload != null && iDownload.m_eStateDownload == iDownload_AssetBundle.STATE.DOWNLOAD_COMPLETE;
 	}
 
 	public bool IsFailedDownload()
@@ -39,13 +39,18 @@ public string RootName = string.Empty;
 	
 	public delegate void CALLBACK(iScene scene);
 	/// <summary>
-	/// The handle is kept even on failure so IsFailedDownload can read its state.
+	/// The handle is kept even on failure so IsFailedDownload can read its state; the caller is
+	/// told of a failure too, so nobody waits for it.
 	/// </summary>
 	void OnCompleteDownload(iDownload_AssetBundle idown,object callback)
 	{
 		iDownload = idown;
 		if(idown.m_eStateDownload != iDownload_AssetBundle.STATE.DOWNLOAD_COMPLETE)
 		{
+			if(callback != null)
+			{
+				((CALLBACK)callback)(this);
+			}
 			return;
 		}
 		
@@ -93,7 +98,7 @@ public string RootName = string.Empty;
 	
 	public void DestroyScene()
 	{
-		if(iDownloadMaster.Instance != null)
+		if(iDownloadMaster.Instance != null && iDownload != null)
 		{
 			if(iDownload.m_eStateDownload != iDownload_AssetBundle.STATE.DOWNLOAD_FAILED)
 			{
@@ -144,8 +149,8 @@ IEnumerator LoadLevel(CALLBACK OnCompleteAddScene)
 				iDownload.PROGRESS = 1.0f;
 
 
-		// The root is polled for up to 3 seconds; on timeout neither UnBreak nor the callback
-		// runs.
+		// The root is polled for up to 3 seconds; on timeout the download is released and the
+		// caller told, as when it is found.
 		float delayTimer = 3.0f;
 		while(_Root == null)
 		{
@@ -153,6 +158,11 @@ IEnumerator LoadLevel(CALLBACK OnCompleteAddScene)
 			if(delayTimer <= 0)
 			{
 				Debug.LogError("[Failed] LoadLevel:Time Out Find Root");
+				iDownload.UnBreak();
+				if(OnCompleteAddScene != null)
+				{
+					OnCompleteAddScene(this);
+				}
 				yield break;
 			}
 			_Root = GameObject.Find(RootName);

@@ -99,7 +99,8 @@ public class iSceneMaster : MonoBehaviour
 	}
 	public void CutAllScene()
 	{
-		foreach(string key in m_SceneArray.Keys)
+		// A copy of the keys: a cut whose root is already gone removes its key before it yields.
+		foreach(string key in new ArrayList(m_SceneArray.Keys))
 		{
 			StartCoroutine(Cut(key));
 		}

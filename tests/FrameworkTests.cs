@@ -17,6 +17,7 @@ public class FrameworkTests : GameTest
         Assert.Equal(Scenes.Levels.Select(l => "Button: " + l), GUI.Drawn.Where(d => d.Contains("_00")));
         Assert.Contains("Button: Update Patch", GUI.Drawn);
 
+        Find("play_001").SetActive(false); // a hidden level is cut as well
         Do("gui end_001");
         Engine.Run(3f);
         Assert.Null(Find("play_001"));
@@ -42,19 +43,68 @@ public class FrameworkTests : GameTest
         Assert.Contains(drawn, d => d.StartsWith("Texture: ProgressFull"));
         Assert.DoesNotContain(drawn, d => d.Contains("Quit Application"));
 
+        // A file queued behind another is waited for; names are matched in lower case.
+        Assert.Equal("body@blue", LoadQueued<Material>("char01_materials/body@red", "char01_materials/body@blue").name);
+        Assert.Equal("head@red", Drain(iDownloadMaster.Instance.Load<Material>(null, "CHAR01_materials/head@red", null)).name);
+
         // The bundles' folder is gone: a patch keeps its bar up while it retries, a download fails.
         WWWPATH.Instance.PATH_FTP = Path.Combine(SaveDir, "missing") + "/";
         iDownloadMaster.IsCleanAssetsVersionTable = true;
         Do("gui Update Patch");
         Engine.Step();
         Assert.Contains("Texture: ProgressFull 0x10", GUI.Drawn);
-        iDownloadMaster.Instance.Add(null, "char01_materials/head@blue", null, null);
-        Engine.Run(1f);
+        Assert.Null(LoadQueued<Material>("char01/body", "char01_materials/head@blue"));
+        Assert.Null(iDownloadMaster.Instance.GetDownloadTable("char01/body"));
         Assert.Contains(Log, l => l.StartsWith("[GoFrameWork] Can not Download to File:char01_materials/head@blue"));
         Assert.Null(iDownloadMaster.Instance.GetDownloadTable("char01_materials/head@blue"));
         Assert.Contains("Button: Click to Quit Application...", GUI.Drawn);
         Do("gui Quit Application");
         Assert.True(Engine.QuitRequested);
+    }
+
+    /// <summary>Runs a Load to its end, a frame a step.</summary>
+    static T Drain<T>(IEnumerator<T> load)
+    {
+        for (int frames = 0; load.MoveNext(); frames++)
+        {
+            Assert.True(frames < 300, "Load still waits");
+            Engine.Step();
+        }
+        return load.Current;
+    }
+
+    /// <summary>Loads a file that waits in the queue behind another download.</summary>
+    static T LoadQueued<T>(string first, string file) where T : class
+    {
+        iDownloadMaster.Instance.BegingProgress();
+        iDownloadMaster.Instance.Add(null, first, null, null);
+        Engine.Step();
+        iDownloadMaster.Instance.Add(null, file, null, null);
+        IEnumerator<T> load = iDownloadMaster.Instance.Load<T>(null, file, null);
+        iDownloadMaster.Instance.EndProgress();
+        return Drain(load);
+    }
+
+    [Fact]
+    public void Preparation_ShowsItsObjectsEvenWhenItsScenesFail()
+    {
+        Start(1000);
+        WWWPATH.Instance.PATH_FTP = Path.Combine(SaveDir, "missing") + "/";
+        // A prepared root whose own scene has not reported back yet, and which adds a scene too.
+        iDownloadMaster.Instance.BegingProgress();
+        iSceneMaster.Instance.AddScene("end_001", null, false);
+        GameObject root = new GameObject("end_001");
+        GameObject shown = new GameObject("Shown");
+        shown.transform.parent = root.transform;
+        iPreDownloading prepared = root.AddComponent<iPreDownloading>();
+        prepared.AddSceneNames = new[] { "ugui_001" };
+        Assert.False(shown.activeSelf);
+        Engine.Step();
+        iDownloadMaster.Instance.EndProgress();
+        Engine.Run(2f);
+
+        Assert.True(prepared.CompletePreDownloding);
+        Assert.True(shown.activeSelf);
     }
 
     static SaveUserTable SaveTableAlone(string dir, bool security)
@@ -85,6 +135,13 @@ public class FrameworkTests : GameTest
         table = SaveTableAlone(SaveDir, true);
         table.LoadTable();
         Assert.Equal(4321, SaveUserTable.GetData().TotalCredits);
+
+        // An edit to the plain copy is not taken.
+        string plain = Path.Combine(SaveDir, "saveusertable.xml");
+        File.WriteAllText(plain, File.ReadAllText(plain).Replace("4321", "99999"));
+        table = SaveTableAlone(SaveDir, true);
+        table.LoadTable();
+        Assert.Equal(4321, SaveUserTable.GetData().TotalCredits);
     }
 
     [Fact]
@@ -99,6 +156,16 @@ public class FrameworkTests : GameTest
         Assert.Equal(XML_Hader.DWONLOAD_STATE.COMPLETE, table.DownloadState);
         Assert.Equal(0, SaveUserTable.GetData().TotalCredits);
         Assert.Equal("0", Saved("collectTimer"));
+
+        // A read-only table whose fields changed fails instead of loading itself again and again.
+        Directory.CreateDirectory(Path.Combine(SaveDir, "table"));
+        File.WriteAllText(Path.Combine(SaveDir, "table", "localizationtable.xml"), "<_ROOT><instance id=\"a\" /></_ROOT>");
+        Application.streamingAssetsPath = SaveDir;
+        SaveTableAlone(SaveDir, false);
+        LocalizationTable local = new GameObject("LocalizationTable").AddComponent<LocalizationTable>();
+        local.path_type = XML_Hader.PATH_TYPE.STREAMING;
+        local.LoadTable();
+        Assert.Equal(XML_Hader.DWONLOAD_STATE.ERROR, local.DownloadState);
     }
 
     [Fact]
@@ -164,11 +231,13 @@ public class FrameworkTests : GameTest
         iAnimationSetMng sets = Find("AnimationSet").GetComponent<iAnimationSetMng>();
         AnimationState attack = Find("Model").GetComponent<Animation>()["Attack"];
 
+        Assert.Null(sets.GetEventTimes());
         Do("send AnimationSet Play Attack");
         Assert.Equal(1.5f, attack.speed);
         Assert.Equal(WrapMode.Once, attack.wrapMode);
         Assert.Contains("[Sound] play Attack", Log);
         Assert.False(sets.IsEndOfFrame());
+        Assert.False(sets.IsEndOfFrame("Nope"));
         Assert.Equal("Idle", sets.GetNextComboName());
         Assert.Equal(0.2f, sets.GetCamShakeDistance());
         sets.AddSpeed("Attack", 0.5f);

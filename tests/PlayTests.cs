@@ -99,14 +99,21 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void AutoSpin_SpinsUntilTheCreditsFallShort()
+    public void AutoSpin_IsHeldOnAndSpinsUntilTheCreditsFallShort()
     {
         Start(30);
         Slot slot = Machine;
         Force(slot, 0);
         foreach (SlotSymbolSet set in slot.symbolSets) set.pays.pays = set.pays.pays.Select(p => 0).ToList();
 
+        // A tap spins once.
         Do("click Button(Spin)");
+        Engine.Run(6f);
+        Assert.Equal(20, slot.refs.credits.totalCredits());
+        Assert.Equal("SPIN", Text("Label(Spin)"));
+
+        Do("press Button(Spin)", "wait 1", "release Button(Spin)");
+        Assert.Equal("AUTO", Text("Label(Spin)"));
         Engine.Run(20f);
 
         Assert.Equal(3, Log.Count(l => l == "[Analytics] event Event/EventType.Spin"));
@@ -174,7 +181,6 @@ public class PlayTests : GameTest
         Start(1000);
         Force(Machine, 4);
         Do("click Button(Spin)");
-        GlobalUserDefine.s_IsAutoSpin = false;
         Engine.Run(2.3f);
 
         // Dragon on five lines: 300 x 5 lines x bet 2 = 3000, 300 times the total bet.
@@ -206,7 +212,6 @@ public class PlayTests : GameTest
         try
         {
             Do("click Button(Spin)");
-            GlobalUserDefine.s_IsAutoSpin = false;
             Engine.Run(2.5f);
         }
         finally { Slot.OnScatterSymbolHit -= onHit; }
