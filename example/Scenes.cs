@@ -333,7 +333,7 @@ public static class Scenes
         Transform r = LevelRoot("ugui_001").transform;
         GUIMgr gui = Obj("GUIMgr", r).AddComponent<GUIMgr>();
         Obj("Spin", gui.transform).AddComponent<Button>();
-        Obj("PrefabUGIUSpin", r).AddComponent<PrefabUGIUSpin>();
+        Obj("PrefabUGUISpin", r).AddComponent<PrefabUGUISpin>();
     }
 
     static void End()

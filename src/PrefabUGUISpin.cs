@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 
-public class PrefabUGIUSpin : MonoBehaviour
+public class PrefabUGUISpin : MonoBehaviour
 {
 	// Use this for initialization
 	void Start ()
