@@ -160,7 +160,7 @@ public class CustomCharacterRoot : MonoBehaviour
       }
     }
   }
-  #region Standart Generate
+  #region Standard Generate
   public void Generate(string[] materialsName)
   {
     StartCoroutine(_Generate(materialsName));
@@ -283,7 +283,7 @@ public class CustomCharacterRoot : MonoBehaviour
     DestroyOldMaterials(materialsName);
     bIsGenerate = false;
   }
-  #endregion Standart Generate
+  #endregion Standard Generate
 
   /// <summary>
   /// Compares slot by slot with the previous names and cuts each material whose name changed. The

@@ -11,11 +11,11 @@ public class EffectSpinCtrl : MonoBehaviour {
 
 		// Each call is guarded because the HUD or audio singleton may already be gone.
 		if( iGoSingleTone<UIEventHUD>.Instance != null ) {
-			iGoSingleTone<UIEventHUD>.Instance.EventSakeLevel();
+			iGoSingleTone<UIEventHUD>.Instance.EventShakeLevel();
 		}
 
 		if( iGoSingleTone<UIEventHUD>.Instance != null ) {
-			iGoSingleTone<UIEventHUD>.Instance.EventSakeLevel();
+			iGoSingleTone<UIEventHUD>.Instance.EventShakeLevel();
 		}
 
 		if( iGoSingleTone<AudioToolkitEx>.Instance != null ) {

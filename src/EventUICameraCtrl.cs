@@ -20,13 +20,13 @@ public class EventUICameraCtrl : iGoSingleTone<EventUICameraCtrl>
 		// A shake still waiting out its delay is cancelled too.
 		StopCoroutine("_OnShakeCameraX");
 		StopCoroutine("_OnShakeCameraY");
-		ResetTranform();
+		ResetTransform();
 		
 		// A killed tween does not run OnComplete, so the pose is restored directly first.
 		transform.DOKill();
 	}
 	
-	private void ResetTranform()
+	private void ResetTransform()
 	{
 		transform.position = SavePos;
 		transform.localScale = SaveScale; 
@@ -41,7 +41,7 @@ public class EventUICameraCtrl : iGoSingleTone<EventUICameraCtrl>
 	{
 		yield return new WaitForSeconds(delay);
 		
-		transform.DOPunchPosition(new Vector3(-1f,0f,0),0.1f,10,1f).OnComplete(ResetTranform);
+		transform.DOPunchPosition(new Vector3(-1f,0f,0),0.1f,10,1f).OnComplete(ResetTransform);
 	}
 	
 	public void OnShakeCameraY(float delay)
@@ -54,7 +54,7 @@ public class EventUICameraCtrl : iGoSingleTone<EventUICameraCtrl>
 		yield return new WaitForSeconds(delay);
 		
 		// Drops 0.1 units for 0.1 s with 10 vibrations, then snaps back to the saved pose.
-		transform.DOPunchPosition(new Vector3(0,-0.1f,0),0.1f,10,1f).OnComplete(ResetTranform);
+		transform.DOPunchPosition(new Vector3(0,-0.1f,0),0.1f,10,1f).OnComplete(ResetTransform);
 		
 		
 		if(AudioToolkitEx.Instance!=null)

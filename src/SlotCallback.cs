@@ -13,7 +13,7 @@ public class SlotCallback : iGoSingleTone<SlotCallback>
     /// Snapshot of the reel frequencies taken in Start, with 0 where a prefab is missing; used to
     /// restore normal odds after free spins end.
     /// </summary>
-    protected List<int> SaveySymbolFrequencies;
+    protected List<int> SavedSymbolFrequencies;
     protected SlotState CurrentSlotState;
     protected GameObject[] SlotMachine;
     protected Slot slot;
@@ -78,17 +78,17 @@ public class SlotCallback : iGoSingleTone<SlotCallback>
 
         // Must run before any free-spin mode rewrites slot.symbolFrequencies, or the rewritten
         // values would be snapshotted.
-        SaveySymbolFrequencies = new List<int>();
+        SavedSymbolFrequencies = new List<int>();
         for (int i = 0; i < slot.symbolFrequencies.Count; i++)
         {
             GameObject symbolPrefab = slot.symbolPrefabs[i];
             if (symbolPrefab == null)
             {
-                SaveySymbolFrequencies.Add(0);
+                SavedSymbolFrequencies.Add(0);
             }
             else
             {
-                SaveySymbolFrequencies.Add(slot.symbolFrequencies[i]);
+                SavedSymbolFrequencies.Add(slot.symbolFrequencies[i]);
             }
         }
 
@@ -209,7 +209,7 @@ public class SlotCallback : iGoSingleTone<SlotCallback>
                 List<SlotWinData> CurWins = slot.refs.compute.lineResultData;
                 if (CurWins != null)
                 {
-                    _ShoLinewAll(CurWins);
+                    _ShowLinesAll(CurWins);
 
                     // Nested coroutine run by hand so its waits happen inside this coroutine and
                     // stop with it.
@@ -364,7 +364,7 @@ public class SlotCallback : iGoSingleTone<SlotCallback>
         slot.refs.lines.hideLines();
     }
 
-    protected void _ShoLinewAll(List<SlotWinData> wins)
+    protected void _ShowLinesAll(List<SlotWinData> wins)
     {
         slot.refs.lines.hideLines();
 
@@ -443,7 +443,7 @@ public class SlotCallback : iGoSingleTone<SlotCallback>
                         continue;
                     }
 
-                    slot.symbolFrequencies[i] = SaveySymbolFrequencies[i];
+                    slot.symbolFrequencies[i] = SavedSymbolFrequencies[i];
                 }
 
                 GlobalUserDefine.s_GameMode = GlobalUserDefine.GameMode.FreeSpin_End_SnapHold;

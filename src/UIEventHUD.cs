@@ -227,7 +227,7 @@ public class UIEventHUD : GUIEventManagerSingleTone<UIEventHUD>
 		}
 	}
 	
-	public void EventSakeLevel()
+	public void EventShakeLevel()
 	{
 		if(goLevelPanel == null)
 		{

@@ -140,10 +140,10 @@ public class WWWPATH : MonoBehaviour
 
     void Start()
 	{
-		ShowDebugIngo();
+		ShowDebugInfo();
 	}
 	
-	private void ShowDebugIngo()
+	private void ShowDebugInfo()
 	{
         TextAsset version = Resources.Load("BuildVersion", typeof(TextAsset)) as TextAsset;
         

@@ -15,18 +15,18 @@ public class iAssetsBundleShader : MonoBehaviour {
 
     public static Shader ReplaceShader(Material m)
     {
-        Material gntemp = new Material(m);
+        Material tempMaterial = new Material(m);
 
-        string name = gntemp.shader.name;
+        string name = tempMaterial.shader.name;
 
-        gntemp.shader = Shader.Find(name);
-        Destroy(gntemp);
+        tempMaterial.shader = Shader.Find(name);
+        Destroy(tempMaterial);
 
-        if (gntemp.shader == null)
+        if (tempMaterial.shader == null)
         {
             Debug.LogError("Not Find Shader : " + name);
             return m.shader;
         }
-        return gntemp.shader;
+        return tempMaterial.shader;
     }
 }

@@ -47,7 +47,7 @@ public class iDownloadMaster : MonoBehaviour
     public static Vector2 Progress_Pos  = Vector2.zero;
 
     public static string CurDownloadFileName = string.Empty;
-    public static bool   IsFaildDownloadFile = false;
+    public static bool   IsFailedDownloadFile = false;
 
 
     public static float fAccumProgress_Front      = -1f;
@@ -117,7 +117,7 @@ public class iDownloadMaster : MonoBehaviour
     /// <summary>
     /// Calls must pair with EndProgress, and a nested begin is logged and ignored.
     /// </summary>
-    public void BegingProgress()
+    public void BeginProgress()
     {
         if (bActiveProgress)
         {
@@ -140,7 +140,7 @@ public class iDownloadMaster : MonoBehaviour
         bActiveProgress = false;
     }
 
-    string ConverPackingPath(string filename)
+    string ConvertPackingPath(string filename)
     {
         return Path.GetDirectoryName(filename);
     }
@@ -155,7 +155,7 @@ public class iDownloadMaster : MonoBehaviour
         filename = filename.ToLower();
 
 
-        string packingPath = ConverPackingPath(filename);
+        string packingPath = ConvertPackingPath(filename);
 
 
         //iapMain.xml
@@ -247,7 +247,7 @@ public class iDownloadMaster : MonoBehaviour
             yield break;
         }
 
-        string pathPacking = ConverPackingPath(filename);
+        string pathPacking = ConvertPackingPath(filename);
         // When the directory is versioned as a package, the table key is the directory and not the
         // file.
         if (assetsVersionTable.FindData(pathPacking) != null)
@@ -286,9 +286,9 @@ public class iDownloadMaster : MonoBehaviour
     //------------------------------------------------------------------
     public void Add(GameObject caller, string filename, iDownload_AssetBundle.CALLBACK OnCompleteDownload, object callback)
     {
-        StartCoroutine(AddDownloadTalbe(caller, filename, OnCompleteDownload, callback));
+        StartCoroutine(AddDownloadTable(caller, filename, OnCompleteDownload, callback));
     }
-    IEnumerator AddDownloadTalbe(GameObject caller, string filename, iDownload_AssetBundle.CALLBACK OnCompleteDownload, object callback)
+    IEnumerator AddDownloadTable(GameObject caller, string filename, iDownload_AssetBundle.CALLBACK OnCompleteDownload, object callback)
     {
         if (DownloadTable == null || WWWPATH.Instance == null)
         {
@@ -316,7 +316,7 @@ public class iDownloadMaster : MonoBehaviour
 
         bool UsingPacking = false;
 
-        string pathPacking = ConverPackingPath(filename);
+        string pathPacking = ConvertPackingPath(filename);
         AssetBundleVersionData BundleData = null;
         BundleData = assetsVersionTable.FindData(pathPacking);
         if (BundleData != null)
@@ -366,7 +366,7 @@ public class iDownloadMaster : MonoBehaviour
         iDown = go.AddComponent ("iDownload_AssetBundle") as iDownload_AssetBundle;
         iDown.UsingPacking = UsingPacking;
         // The progress flag is captured when the file is queued, so only files queued between
-        // BegingProgress and EndProgress count toward the front bar.
+        // BeginProgress and EndProgress count toward the front bar.
         iDown.ActiveProgress = bActiveProgress;
         iDown.RootSceneName = callerRootSceneName;
         iDown.OnCompleteDownload = OnCompleteDownload;
@@ -471,7 +471,7 @@ public class iDownloadMaster : MonoBehaviour
             // The failed entry is cut from the table, so a later Add for the same file starts a
             // fresh download.
             Cut(filename);
-            IsFaildDownloadFile = true;
+            IsFailedDownloadFile = true;
         }
     }
     //------------------------------------------------------------------
@@ -520,7 +520,7 @@ public class iDownloadMaster : MonoBehaviour
             OnGUIProgress(fAccumProgress_Background);
         }
 
-        if (IsFaildDownloadFile)
+        if (IsFailedDownloadFile)
         {
             OnGUIQuitApplication();
         }
@@ -626,7 +626,7 @@ public class iDownloadMaster : MonoBehaviour
                 }
 
                 WWW www = WWWLoad(path, key, WWWPATH.Instance.CACHE);
-                // While this holds the key, AddDownloadTalbe waits instead of fetching the same
+                // While this holds the key, AddDownloadTable waits instead of fetching the same
                 // file in the foreground.
                 CurBackgroundLoading_FileName = key;
 
@@ -798,7 +798,7 @@ public class iDownloadMaster : MonoBehaviour
                 // An ERROR state aborts the whole pass at once, with no retry.
                 if (hader.DownloadState == XML_Hader.DWONLOAD_STATE.ERROR)
                 {
-                    IsFaildDownloadFile = true;
+                    IsFailedDownloadFile = true;
                     IsRun = false;
                     callback(PreDownloadXMLState.ERROR);
                     yield break;
@@ -808,7 +808,7 @@ public class iDownloadMaster : MonoBehaviour
                 // is 0, the loop body never runs and the header is passed over.
                 if(i >= RetryDownloadCount - 1)
                 {
-                    IsFaildDownloadFile = true;
+                    IsFailedDownloadFile = true;
                     IsRun = false;
                     callback(PreDownloadXMLState.ERROR);
                     yield break;

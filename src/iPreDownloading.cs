@@ -8,7 +8,7 @@ using System.Collections;
 /// </summary>
 public class iPreDownloading : MonoBehaviour
 {
-  public bool                       CompletePreDownloding = false;
+  public bool                       CompletePreDownloading = false;
   public Material                   skybox = null;
   public Material[]                 BundleInMaterials = null;
 
@@ -44,7 +44,7 @@ public class iPreDownloading : MonoBehaviour
 
   void Awake()
   {
-    CompletePreDownloding = false;
+    CompletePreDownloading = false;
     // This object is kept alive across scene loads.
     DontDestroyOnLoad(this.gameObject);
 
@@ -73,7 +73,7 @@ public class iPreDownloading : MonoBehaviour
     {
       RenderSettings.skybox = skybox;
     }
-    CompletePreDownloding = false;
+    CompletePreDownloading = false;
     // Order matters here. The XML state must reach COMPLETE before this scene is looked up, and
     // this scene's download must finish, or stop failed, before extra objects and scenes are added.
     while(iDownloadMaster.preDownloadXMLAll != iDownloadMaster.PreDownloadXMLState.COMPLETE)
@@ -125,7 +125,7 @@ public class iPreDownloading : MonoBehaviour
         iPreDownloading iPre = _root.GetComponent<iPreDownloading>();
         if(iPre != null)
         {
-          while(!iPre.CompletePreDownloding)
+          while(!iPre.CompletePreDownloading)
           {
             yield return null;
           }
@@ -145,10 +145,10 @@ public class iPreDownloading : MonoBehaviour
       }
     }
 
-    // Other instances poll CompletePreDownloding, so it must turn true only after the children are
+    // Other instances poll CompletePreDownloading, so it must turn true only after the children are
     // shown.
     ActiveObjectList = null;
-    CompletePreDownloding = true;
+    CompletePreDownloading = true;
   }
 
   void GetActiveObjectList(Transform child)

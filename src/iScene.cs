@@ -120,14 +120,14 @@ public string RootName = string.Empty;
 IEnumerator LoadLevel(CALLBACK OnCompleteAddScene)
 	{
 		_Root = null;
-		bool LoadingNaveMesh = false;
+		bool LoadingNavMesh = false;
 		// Navmesh scenes load non-additively, replacing the open levels.
 		if(SceneName.Contains("navmesh"))
 		{
-			LoadingNaveMesh = true;
+			LoadingNavMesh = true;
 		}
 
-		if(LoadingNaveMesh == false)
+		if(LoadingNavMesh == false)
 		{
 			AsyncOperation async = Application.LoadLevelAdditiveAsync(RootName);
 			if(async == null)

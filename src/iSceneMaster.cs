@@ -193,7 +193,7 @@ public class iSceneMaster : MonoBehaviour
 			iScene scene = node.AddComponent("iScene") as iScene;
 			if(bSaveProgress == true)
 			{
-				iDownloadMaster.Instance.BegingProgress();
+				iDownloadMaster.Instance.BeginProgress();
 				scene.CreateScene(key,OnCompleteAddScene);
 				iDownloadMaster.Instance.EndProgress();
 			}

@@ -10,7 +10,7 @@ public class iUIManager : iGoSingleTone<iUIManager>
 	}
 
 
-	public SceneList Oldcene = SceneList.none;
+	public SceneList OldScene = SceneList.none;
 	public SceneList CurScene = SceneList.none;
 	public SceneList Debug_gotoScene = SceneList.none;
 	public static SceneList s_gotoScene = SceneList.none;
@@ -18,7 +18,7 @@ public class iUIManager : iGoSingleTone<iUIManager>
 	void Start()
 	{
 		DontDestroyOnLoad(gameObject);
-		Oldcene = SceneList.none;
+		OldScene = SceneList.none;
 		Debug_gotoScene = CurScene = SceneList.none;
 		// With CurScene still none, this makes the next Update load play_001.
 		s_gotoScene = SceneList.play_001;
@@ -57,9 +57,9 @@ public class iUIManager : iGoSingleTone<iUIManager>
 			}
 			else
 			{
-				// Picked up by the check below in the same frame. Oldcene is overwritten with the
+				// Picked up by the check below in the same frame. OldScene is overwritten with the
 				// scene being left, so another press swaps back.
-				s_gotoScene = Oldcene;
+				s_gotoScene = OldScene;
 			}
 		}
 
@@ -71,7 +71,7 @@ public class iUIManager : iGoSingleTone<iUIManager>
 	}
 	public virtual void ChangeScene(SceneList scene)
 	{
-		Oldcene = CurScene;
+		OldScene = CurScene;
 		// s_gotoScene is synced too, so Update stops calling ChangeScene once CurScene matches.
 		Debug_gotoScene = s_gotoScene = CurScene = scene;
 		if (scene == SceneList.none)

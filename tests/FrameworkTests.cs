@@ -76,7 +76,7 @@ public class FrameworkTests : GameTest
     /// <summary>Loads a file that waits in the queue behind another download.</summary>
     static T LoadQueued<T>(string first, string file) where T : class
     {
-        iDownloadMaster.Instance.BegingProgress();
+        iDownloadMaster.Instance.BeginProgress();
         iDownloadMaster.Instance.Add(null, first, null, null);
         Engine.Step();
         iDownloadMaster.Instance.Add(null, file, null, null);
@@ -91,7 +91,7 @@ public class FrameworkTests : GameTest
         Start(1000);
         WWWPATH.Instance.PATH_FTP = Path.Combine(SaveDir, "missing") + "/";
         // A prepared root whose own scene has not reported back yet, and which adds a scene too.
-        iDownloadMaster.Instance.BegingProgress();
+        iDownloadMaster.Instance.BeginProgress();
         iSceneMaster.Instance.AddScene("end_001", null, false);
         GameObject root = new GameObject("end_001");
         GameObject shown = new GameObject("Shown");
@@ -103,7 +103,7 @@ public class FrameworkTests : GameTest
         iDownloadMaster.Instance.EndProgress();
         Engine.Run(2f);
 
-        Assert.True(prepared.CompletePreDownloding);
+        Assert.True(prepared.CompletePreDownloading);
         Assert.True(shown.activeSelf);
     }
 

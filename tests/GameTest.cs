@@ -36,7 +36,7 @@ public abstract class GameTest : IDisposable
         GlobalUserDefine.s_IsAutoSpin = false;
         GlobalUserDefine.Reset();
         iDownloadMaster.preDownloadXMLAll = iDownloadMaster.PreDownloadXMLState.BEGIN;
-        iDownloadMaster.IsFaildDownloadFile = false;
+        iDownloadMaster.IsFailedDownloadFile = false;
         iDownloadMaster.IsCleanAssetsVersionTable = false;
         iDownloadMaster.fAccumProgress_Front = iDownloadMaster.fAccumProgress_Background = -1f;
     }
