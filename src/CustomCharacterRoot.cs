@@ -133,9 +133,7 @@ public class CustomCharacterRoot : MonoBehaviour
     // Collect mesh info
     for(int s = 0;s < smr.sharedMesh.subMeshCount;s++)
     {
-      CombineInstance ci;
-
-      ci = new CombineInstance();
+      CombineInstance ci = new CombineInstance();
       ci.mesh = smr.sharedMesh;
       ci.subMeshIndex = s;
       combineInstances.Add(ci);

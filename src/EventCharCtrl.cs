@@ -119,8 +119,6 @@ public class EventCharCtrl : iGoSingleTone<EventCharCtrl>
 	
 		GameObject go = null;
 		
-		Vector3 pos = new Vector3(0,0.2f,-2);
-		
 		if(type == EventType.Spin)
 		{
 			if(GoogleAnalyticsV3.getInstance()!=null){

@@ -27,7 +27,7 @@ public class SaveUserTable : XMLTable<int,SaveUserInfo>
 			return string.Empty;
 		}
 
-		int _number = (int)slot.refs.credits.lastWin;
+		int _number = slot.refs.credits.lastWin;
 
 		return iUtil.ConvertIntToSlotString(_number);
 	}
@@ -39,14 +39,14 @@ public class SaveUserTable : XMLTable<int,SaveUserInfo>
 			return string.Empty;
 		}
 
-		int _number = (int)slot.GetComponent<SlotCredits>().totalCreditsReadout();
+		int _number = slot.GetComponent<SlotCredits>().totalCreditsReadout();
 		
 		return iUtil.ConvertIntToSlotString(_number);
 	}
 
 	public static int TotalBet()
 	{
-		return (int)GetData().TotalBet;
+		return GetData().TotalBet;
 	}
 	
 	public static string TotalBetToString()
@@ -77,7 +77,7 @@ public class SaveUserTable : XMLTable<int,SaveUserInfo>
 			_data.BetPerLineIndex = 0;
 		}
 
-		_data.TotalBet = (int)slot.GetComponent<SlotCredits>().totalBet();
+		_data.TotalBet = slot.GetComponent<SlotCredits>().totalBet();
 		
 		if(bOverwriteFile)
 		{
@@ -101,7 +101,6 @@ public class SaveUserTable : XMLTable<int,SaveUserInfo>
 		_credit.norrivel_credits = _data.TotalCredits;
 		_credit.betPerLineDefaultIndex = _data.BetPerLineIndex;
 
-		slot = slot.GetComponent<Slot>();
 		_credit.linesPlayed = slot.lines.Count;
 		// The bet-per-line list is built before the saved index is checked against it.
 		_credit.createBetPerLine();
@@ -121,7 +120,7 @@ public class SaveUserTable : XMLTable<int,SaveUserInfo>
 		_credit.updateBetPerLine();
 		
 		// TotalBet is refreshed from the clamped index so the HUD shows the restored bet.
-		_data.TotalBet = (int)slot.GetComponent<SlotCredits>().totalBet();
+		_data.TotalBet = slot.GetComponent<SlotCredits>().totalBet();
 	}
 
 }

@@ -60,11 +60,9 @@ public class SpriteFXCtrl : MonoBehaviour {
 		while(ratio < 1)	{
 			ratio += Time.deltaTime * speed;
 			
-			float bright = spriteMaterialBright;
 			// Lerping from the current value eases in nonlinearly, and ratio reaching 1 lands
 			// exactly on the target.
-			bright = Mathf.Lerp (bright, to, ratio);
-			spriteMaterialBright = bright;
+			spriteMaterialBright = Mathf.Lerp (spriteMaterialBright, to, ratio);
 
 			if(spriteMaterialBright == to){
 				// 효과가 완료되면 종료 시킨다.		

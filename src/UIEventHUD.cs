@@ -101,8 +101,7 @@ public class UIEventHUD : GUIEventManagerSingleTone<UIEventHUD>
 			yield break;
 		}
 
-		float _time = Random.Range(60,180);
-		yield return new WaitForSeconds(_time);
+		yield return new WaitForSeconds(Random.Range(60,180));
 
 		Debug.Log("CreateSquirrelPrefab");
 
@@ -130,7 +129,7 @@ public class UIEventHUD : GUIEventManagerSingleTone<UIEventHUD>
 
 			// Springs the button back to full size only if a press scaled it.
 			if( gui.transform.localScale != Vector3.one )
-				gui.transform.DOScale( new Vector3(1.0f,1.0f,1.0f), 0.3f ).SetEase(Ease.OutElastic);
+				gui.transform.DOScale( Vector3.one, 0.3f ).SetEase(Ease.OutElastic);
 		}
 	}
 

@@ -20,7 +20,6 @@ public class AnimationSet
 	public void SetData(Animation ani)
 	{
 		AnimationState state;  
-		state = ani[name];  
 		if(null == (state = ani[name]))
 		{
 			Debug.LogError("Not Find Animation Clip:"+name);

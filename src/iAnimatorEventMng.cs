@@ -183,7 +183,7 @@ public class iAnimatorEventMng : MonoBehaviour
                 if(false == bCallbackEvent)
                 {
                     if(parent != null)
-                        parent.SendMessage("ChangeAnimation", (string)clip.name);
+                        parent.SendMessage("ChangeAnimation", clip.name);
                 }
 
                 if(false == bCallbackEvent)
@@ -230,7 +230,7 @@ public class iAnimatorEventMng : MonoBehaviour
 				{
 					if(null != parent)
 					{
-						parent.SendMessage("EventAnimation",(string)clip.name);
+						parent.SendMessage("EventAnimation",clip.name);
 					
 						if(_event.CameraEventForHitEvent)
 						{

@@ -83,7 +83,7 @@ public class iDownloadMaster : MonoBehaviour
     IEnumerator Start()
     {
         // This waits for WWWPATH, since its mode and paths are read below.
-        while (!(bool)WWWPATH.Instance)
+        while (!WWWPATH.Instance)
         {
             yield return null;
         }
@@ -317,8 +317,7 @@ public class iDownloadMaster : MonoBehaviour
         bool UsingPacking = false;
 
         string pathPacking = ConvertPackingPath(filename);
-        AssetBundleVersionData BundleData = null;
-        BundleData = assetsVersionTable.FindData(pathPacking);
+        AssetBundleVersionData BundleData = assetsVersionTable.FindData(pathPacking);
         if (BundleData != null)
         {
             filename = pathPacking;
@@ -371,14 +370,7 @@ public class iDownloadMaster : MonoBehaviour
         iDown.RootSceneName = callerRootSceneName;
         iDown.OnCompleteDownload = OnCompleteDownload;
 
-        if (callback != null)
-        {
-            iDown.callback = callback;
-        }
-        else
-        {
-            iDown.callback = null;
-        }
+        iDown.callback = callback;
 		
 		
         // The entry goes into the table before any wait, so a second request for the same file
@@ -713,8 +705,8 @@ public class iDownloadMaster : MonoBehaviour
     {
         if (DownloadTable == null) { return; }
 
-        // A value of -1 means there is no foreground progress to show, and 634 uses the same
-        // convention for the background bar.
+        // A value of -1 means there is no foreground progress to show, and BackgroundDownload uses
+        // the same convention for the background bar.
         fAccumProgress_Front = -1f;
         int countActiveProgress = 0;
         int count = 0;
@@ -766,8 +758,6 @@ public class iDownloadMaster : MonoBehaviour
         while (IsRun) { yield return null; }
 
         IsRun = true;
-
-        bool SaveCheckNetwork = bCheckNetwork;
 
         XML_Hader[] haders = go.GetComponentsInChildren<XML_Hader>();
         foreach (XML_Hader hader in haders)
@@ -823,7 +813,7 @@ public class iDownloadMaster : MonoBehaviour
 
         // The network wait happens only after all headers have loaded, and COMPLETE is reported
         // only once it is connected.
-        if (SaveCheckNetwork)
+        if (bCheckNetwork)
         {
             while (!iNetworkCommon.IsConnected())
             {

@@ -91,8 +91,7 @@ public class iPreDownloading : MonoBehaviour
 
     foreach(string n in AddObjectNames)
     {
-      UnityEngine.Object o = Resources.Load(n);
-      GameObject go = o as GameObject;
+      GameObject go = Resources.Load(n) as GameObject;
       if(go != null)
       {
         GameObject clone = Instantiate(go) as GameObject;

@@ -182,8 +182,6 @@ public class iSceneMaster : MonoBehaviour
 			yield return new WaitForSeconds(iUtil.yieldTime);
 		}
 
-		bool bSaveProgress = bProgress;
-
 		// 새로운 씬 생성부분
 		if (m_SceneArray.ContainsKey(key) == false)
 		{
@@ -191,7 +189,7 @@ public class iSceneMaster : MonoBehaviour
 			node.transform.parent = 	this.transform;
 
 			iScene scene = node.AddComponent("iScene") as iScene;
-			if(bSaveProgress == true)
+			if(bProgress == true)
 			{
 				iDownloadMaster.Instance.BeginProgress();
 				scene.CreateScene(key,OnCompleteAddScene);
