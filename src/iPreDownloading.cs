@@ -31,7 +31,7 @@ public class iPreDownloading : MonoBehaviour
     Shader s = Shader.Find(shaderName);
     if(s == null)
     {
-      Debug.LogError("Not Find Shader : " + cm.shader.name);
+      Debug.LogError("Not Find Shader : " + shaderName);
       return m.shader;
     }
     return s;
