@@ -578,7 +578,7 @@ public class iDownloadMaster : MonoBehaviour
         int CountDownloaded = 0;
 
         // Returning here keeps fAccumProgress_Background at -1, and it also keeps the division by
-        // CountDownloading above from seeing zero.
+        // CountDownloading below from seeing zero.
         if (CountDownloading <= 0)
         {
             Debug.LogError("[GoFrameWork] Out of Bound CountDownloading:" + CountDownloading);
